@@ -18,9 +18,9 @@ public class SpearDodge : MiniGame {
 
 		float startTime = Time.unscaledTime;
 
-		// Random.Range with ints excludes the upper bound, so the free spot is 0 to 2 and never
-		// the fourth slot 3.
-		int freeSpot = Random.Range(0, 3);
+		// Random.Range with ints excludes the upper bound, so the free spot is any of the four
+		// slots 0 to 3.
+		int freeSpot = Random.Range(0, 4);
 
 
 		print("AVOID THE SPEARS");

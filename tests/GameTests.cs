@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -63,6 +64,36 @@ public class GameTests
 		return Field<SpriteRenderer>(script, "m_secondRenderer").sprite.name + Field<SpriteRenderer>(script, "m_firstRenderer").sprite.name;
 	}
 
+	/// <summary>The next line that the minigames print, past the engine's [...] lines.</summary>
+	private string NextLine()
+	{
+		string line;
+		do
+		{
+			int start = m_read;
+			Until("\n");
+			line = m_out.ToString().Substring(start, m_read - start).Trim();
+		}
+		while (line.StartsWith("["));
+		return line;
+	}
+
+	/// <summary>Passes the menu and the story, and plays one round to a win and the next to a loss.</summary>
+	private void PlaysToWinThenLoss(int miniGame, Action win, Action lose)
+	{
+		Start(miniGame);
+		Until("[shows] Menu");
+		Run(1);
+		Frame(KeyCode.Z);
+		Until("[sound] Start\n");
+		win();
+		Until("[sound] Success");
+		Assert.Equal("01", Shown("m_counterScript"));
+		Until("[sound] Start\n");
+		lose();
+		Until("[sound] Fail");
+	}
+
 	[Fact]
 	public void StartCreatesTheGameBoyOnce()
 	{
@@ -90,5 +121,123 @@ public class GameTests
 		Until("[shows] Score screen");
 		Assert.Equal(wins.ToString("00"), Shown("m_winScreen"));
 		Until("[shows] Menu");
+	}
+
+	[Fact]
+	public void CongaLineWinsOnTheMovesInOrderAndLosesOnAWrongOne()
+	{
+		PlaysToWinThenLoss(0, () =>
+		{
+			for (int i = 0; i < 3; i++) Frame(Enum.Parse<KeyCode>(NextLine()));
+			Until("YOU ARE DANCE MASTER");
+		}, () =>
+		{
+			Frame(NextLine() == "Z" ? KeyCode.X : KeyCode.Z);
+			Until("YOU DANCED WRONG");
+		});
+	}
+
+	[Fact]
+	public void DontKillCatWinsUntouchedAndLosesOnAPress()
+	{
+		PlaysToWinThenLoss(1, () => Until("Cat is alive!"), () =>
+		{
+			Frame(KeyCode.UpArrow);
+			Until("Cat died :(");
+		});
+	}
+
+	[Fact]
+	public void MimicDanceWinsOnTheShownSequenceAndLosesOnAWrongDirection()
+	{
+		Func<string, KeyCode> key = move => Enum.Parse<KeyCode>(move + "Arrow", true);
+		PlaysToWinThenLoss(2, () =>
+		{
+			KeyCode[] sequence = Enumerable.Range(0, 4).Select(i => key(NextLine())).ToArray();
+			foreach (KeyCode move in sequence) Frame(move);
+			Until("Correct sequence!");
+		}, () =>
+		{
+			KeyCode first = key(NextLine());
+			for (int i = 0; i < 3; i++) NextLine();
+			Frame(first == KeyCode.UpArrow ? KeyCode.DownArrow : KeyCode.UpArrow);
+			Until("NOOO YOU MISSED");
+		});
+	}
+
+	[Fact]
+	public void PrayFastWinsOnEightPressesAndLosesOnSeven()
+	{
+		Action<int> pray = presses =>
+		{
+			for (int i = 0; i < presses; i++) { Frame(KeyCode.Z); Frame(); }
+		};
+		PlaysToWinThenLoss(3, () => { pray(8); Until("GOD SAVED YOU"); }, () => { pray(7); Until("NOT WORTHY"); });
+	}
+
+	[Fact]
+	public void SpearDodgeWinsOnTheFreeSlotAndLosesOnAnother()
+	{
+		Action<bool> dodge = toFree =>
+		{
+			SpearDodge game = Find<SpearDodge>();
+			int free = FreeSlot(game);
+			int target = toFree ? free : (free + 1) % 4;
+			Transform player = Field<Transform>(game, "m_player");
+			while (player.position.x != -30 + target * 20)
+			{
+				Frame(player.position.x < -30 + target * 20 ? KeyCode.RightArrow : KeyCode.LeftArrow);
+			}
+		};
+		PlaysToWinThenLoss(4, () => { dodge(true); Until("GOOD DODGE"); }, () => { dodge(false); Until("YOU GOT SPEARED"); });
+	}
+
+	private static int FreeSlot(SpearDodge game)
+	{
+		return Enumerable.Range(0, 4).Single(slot => Field<Transform[]>(game, "m_spears").All(s => s.position.x != -30 + slot * 20));
+	}
+
+	[Fact]
+	public void SpearDodgeFreesEachOfTheFourSlots()
+	{
+		Start(4);
+		SpearDodge game = Find<SpearDodge>();
+		HashSet<int> free = new HashSet<int>();
+		for (int i = 0; i < 60; i++)
+		{
+			game.PlayMiniGame(3).MoveNext();
+			free.Add(FreeSlot(game));
+		}
+		Assert.Equal(4, free.Count);
+	}
+
+	[Fact]
+	public void SprintFromDoomWinsOnTenAlternatePressesAndLosesOnRepeats()
+	{
+		PlaysToWinThenLoss(5, () =>
+		{
+			for (int i = 0; i < 5; i++) { Frame(KeyCode.RightArrow); Frame(KeyCode.LeftArrow); }
+			Until("RAN AWAY!");
+		}, () =>
+		{
+			for (int i = 0; i < 10; i++) { Frame(KeyCode.RightArrow); Frame(); }
+			Until("DIDN'T MAKE IT");
+		});
+	}
+
+	[Fact]
+	public void StopTheBarWinsInsideTheZoneAndLosesOutside()
+	{
+		PlaysToWinThenLoss(6, () =>
+		{
+			Transform bone = Field<Transform>(Find<StopTheBar>(), "m_bone");
+			while (bone.position.x < 36) Frame();
+			Frame(KeyCode.Z);
+			Until("BONE IS STOPPED");
+		}, () =>
+		{
+			Frame(KeyCode.Z);
+			Until("NOT RIGHT AREA");
+		});
 	}
 }
