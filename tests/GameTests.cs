@@ -78,13 +78,19 @@ public class GameTests
 		return line;
 	}
 
-	/// <summary>Passes the menu and the story, and plays one round to a win and the next to a loss.</summary>
-	private void PlaysToWinThenLoss(int miniGame, Action win, Action lose)
+	/// <summary>Starts the game and passes the menu with a press.</summary>
+	private void Begin(int miniGame)
 	{
 		Start(miniGame);
 		Until("[shows] Menu");
 		Run(1);
 		Frame(KeyCode.Z);
+	}
+
+	/// <summary>Plays one round to a win and the next to a loss.</summary>
+	private void PlaysToWinThenLoss(int miniGame, Action win, Action lose)
+	{
+		Begin(miniGame);
 		Until("[sound] Start\n");
 		win();
 		Until("[sound] Success");
@@ -239,5 +245,86 @@ public class GameTests
 			Frame(KeyCode.Z);
 			Until("NOT RIGHT AREA");
 		});
+	}
+
+	private class Probe : MonoBehaviour
+	{
+		public string Seen = "";
+
+		private void Update()
+		{
+			Seen += (GameBoyInput.PressA ? "A" : "") + (GameBoyInput.PressB ? "B" : "") + (GameBoyInput.PressUp ? "U" : "")
+				+ (GameBoyInput.PressDown ? "D" : "") + (GameBoyInput.PressLeft ? "L" : "") + (GameBoyInput.PressRight ? "R" : "") + ",";
+		}
+	}
+
+	[Fact]
+	public void EachKeyActsAsItsButtonForOneFrameAndVibrates()
+	{
+		Start(-1);
+		Probe probe = new GameObject("Probe").AddComponent<Probe>();
+		foreach (KeyCode key in new[] { KeyCode.Z, KeyCode.X, KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow })
+		{
+			Frame(key);
+			Frame();
+		}
+		Assert.Equal("A,,B,,U,,D,,L,,R,,", probe.Seen);
+		Assert.Equal(6, m_out.ToString().Split("[vibrate] 30 ms").Length - 1);
+	}
+
+	[Fact]
+	public void FiveWinsShowThePauseWithTheSpeedUpSoundAndShortenTheRounds()
+	{
+		Begin(1);
+		float start = Until("DONT KILL CAT");
+		Assert.Equal(5, Until("Cat is alive!") - start, 1);
+		for (int i = 1; i < 5; i++) Until("Cat is alive!");
+		Assert.DoesNotContain("[shows] Pause screen", m_out.ToString());
+		Until("[shows] Pause screen\n[sound] SpeedUp");
+		start = Until("DONT KILL CAT");
+		Assert.Equal(4, Until("Cat is alive!") - start, 1);
+	}
+
+	[Fact]
+	public void EachRoundStartsWithTheStartSoundAndEndsWithItsResultSound()
+	{
+		Begin(1);
+		Until("[sound] Start\nDONT KILL CAT");
+		Frame(KeyCode.Z);
+		Until("Cat died :(\n[sound] Fail");
+		Until("[sound] Start\nDONT KILL CAT");
+		Until("Cat is alive!\n[sound] Success");
+	}
+
+	[Fact]
+	public void CounterShowsTheOnesAndTheTensDigit()
+	{
+		Start(-1);
+		CounterScript counter = Field<CounterScript>(Find<MiniGameManager>(), "m_counterScript");
+		counter.setNumber(47);
+		Assert.Equal("47", Shown("m_counterScript"));
+		counter.setNumber(0);
+		Assert.Equal("00", Shown("m_counterScript"));
+	}
+
+	[Fact]
+	public void CameraSizeIsHalfTheScreenHeight()
+	{
+		Start(-1);
+		Assert.Equal(72f, Camera.main.orthographicSize);
+	}
+
+	[Fact]
+	public void IntroAdvancesEachFrameTimeAndPlaysItsSoundOnceOnItsFrame()
+	{
+		Start(-1);
+		SpriteRenderer intro = Field<GameObject>(Find<MiniGameManager>(), "m_intro").GetComponent<SpriteRenderer>();
+		string seen = "";
+		for (int i = 0; i < 8; i++)
+		{
+			while (Time.unscaledTime < 0.25f + 0.5f * i) Frame();
+			seen += intro.sprite.name.Last() + "" + (m_out.ToString().Split("[sound] Intro").Length - 1) + ",";
+		}
+		Assert.Equal("00,10,20,31,41,51,51,51,", seen);
 	}
 }
