@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -50,12 +49,7 @@ public class GameTests
 		return Engine.Scene.Select(o => o.GetComponent<T>()).Single(c => c != null);
 	}
 
-	private static T Field<T>(object target, string name)
-	{
-		Type type = target.GetType();
-		while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null) type = type.BaseType;
-		return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-	}
+	private static T Field<T>(object target, string name) { return (T)Engine.Field(target, name).GetValue(target); }
 
 	/// <summary>The tens and ones digits that a counter shows.</summary>
 	private static string Shown(string counter)
