@@ -44,6 +44,9 @@ public class GameTests
 		return Time.unscaledTime;
 	}
 
+	/// <summary>How many times the game has printed text.</summary>
+	private int Count(string text) { return m_out.ToString().Split(text).Length - 1; }
+
 	private static T Find<T>() where T : class
 	{
 		return Engine.Scene.Select(o => o.GetComponent<T>()).Single(c => c != null);
@@ -114,10 +117,9 @@ public class GameTests
 		Assert.DoesNotContain("[shows] Background", m_out.ToString());
 		Frame(KeyCode.Z);
 		Until("You won ");
-		string output = m_out.ToString();
-		int wins = int.Parse(output.Substring(m_read).Split(' ')[0]);
-		Assert.Equal(wins + 3, output.Split("[sound] Start").Length - 1);
-		Assert.Equal(3, output.Split("[sound] Fail").Length - 1);
+		int wins = int.Parse(m_out.ToString().Substring(m_read).Split(' ')[0]);
+		Assert.Equal(wins + 3, Count("[sound] Start"));
+		Assert.Equal(3, Count("[sound] Fail"));
 		Until("[shows] Score screen");
 		Assert.Equal(wins.ToString("00"), Shown("m_winScreen"));
 		Until("[shows] Menu");
@@ -263,7 +265,7 @@ public class GameTests
 			Frame();
 		}
 		Assert.Equal("A,,B,,U,,D,,L,,R,,", probe.Seen);
-		Assert.Equal(6, m_out.ToString().Split("[vibrate] 30 ms").Length - 1);
+		Assert.Equal(6, Count("[vibrate] 30 ms"));
 	}
 
 	[Fact]
@@ -317,7 +319,7 @@ public class GameTests
 		for (int i = 0; i < 8; i++)
 		{
 			while (Time.unscaledTime < 0.25f + 0.5f * i) Frame();
-			seen += intro.sprite.name.Last() + "" + (m_out.ToString().Split("[sound] Intro").Length - 1) + ",";
+			seen += intro.sprite.name.Last() + "" + Count("[sound] Intro") + ",";
 		}
 		Assert.Equal("00,10,20,31,41,51,51,51,", seen);
 	}
