@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Frame animation that needs a SpriteRenderer on the same object.
 /// </summary>
-[RequireComponent(typeof(Sprite))]
+[RequireComponent(typeof(SpriteRenderer))]
 public class SpriteAnimation : MonoBehaviour
 {
     #region Serialized Fields
@@ -36,6 +36,10 @@ public class SpriteAnimation : MonoBehaviour
     {
         // Restarts from frame zero on every enable.
         StartCoroutine(Animate());
+    }
+    void OnDisable()
+    {
+        StopAllCoroutines();
     }
     private IEnumerator Animate()
     {

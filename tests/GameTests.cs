@@ -323,4 +323,17 @@ public class GameTests
 		}
 		Assert.Equal("00,10,20,31,41,51,51,51,", seen);
 	}
+
+	[Fact]
+	public void AnimationAddsItsRendererAndRestartsOnceWhenReenabled()
+	{
+		Engine.Reset();
+		SpriteAnimation animation = new GameObject("Loop").AddComponent<SpriteAnimation>();
+		Engine.Set(animation, "m_frames", new[] { new Sprite { name = "0" }, new Sprite { name = "1" }, new Sprite { name = "2" } });
+		Run(0.5f);
+		animation.enabled = false;
+		animation.enabled = true;
+		Run(1.2f);
+		Assert.Equal("1", animation.GetComponent<SpriteRenderer>().sprite.name);
+	}
 }
